@@ -1,0 +1,7 @@
+namespace LORVETRO.TradingBL
+{
+    public class UserInfo
+    {
+        public string OMIP { get; set; }
+    }
+}
