@@ -7,8 +7,6 @@ namespace LORVETRO.TradingBL
     // A back-office user. The flag and text arguments whose use no caller shows are accepted and unused.
     public class User
     {
-        public string UserID { get; private set; }
-        public string GroupId { get; private set; }
         public string UserCode { get; private set; }
         public string GroupCode { get; private set; }
         public UserInfo UserInfo { get; private set; }
@@ -22,8 +20,6 @@ namespace LORVETRO.TradingBL
             {
                 if (node["UserID"].InnerText == strUserID && node["GroupId"].InnerText == strGroupId)
                 {
-                    UserID = strUserID;
-                    GroupId = strGroupId;
                     UserCode = node["UserCode"].InnerText;
                     GroupCode = node["GroupCode"].InnerText;
                     UserInfo = new UserInfo { OMIP = node["OMIP"].InnerText };
@@ -33,11 +29,9 @@ namespace LORVETRO.TradingBL
             throw new ApplicationException("No user " + strUserID + " in group " + strGroupId);
         }
 
-        // Holds the codes it is given, with no look-up.
+        // Holds the user and group codes it is given, with no look-up.
         public User(string strUserID, string strGroupId, string strUserCode, string strGroupCode, string strText1, string strText2, bool bFlag)
         {
-            UserID = strUserID;
-            GroupId = strGroupId;
             UserCode = strUserCode;
             GroupCode = strGroupCode;
         }
