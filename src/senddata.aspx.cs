@@ -26,7 +26,7 @@ public partial class PaymentGateway_SendData : BasePage
             }
 
             #region if Open from Sky Lite Use below redirection
-            if (!string.IsNullOrEmpty(Request.QueryString["FromSL"]) && Convert.ToString(Request.QueryString["FromSL"]) == "1" && Convert.ToString(Request.QueryString["Product"]).ToUpper() != "NET.NET HT MOBILE")
+            if (!string.IsNullOrEmpty(Request.QueryString["FromSL"]) && Convert.ToString(Request.QueryString["FromSL"]) == "1" && Convert.ToString(Request.QueryString["Product"] ?? string.Empty).ToUpper() != "NET.NET HT MOBILE")
             {
                 string MenuId = Convert.ToString(Request.QueryString["MenuId"]);
                 string sTradingMenu = "4";
@@ -122,9 +122,9 @@ public partial class PaymentGateway_SendData : BasePage
             sSessionId = GetQueryStringValues(strArrVal, "SessionId");
             sIsMobileDevice = GetQueryStringValues(strArrVal, "IsMobileDevice");
 
-            if ((!string.IsNullOrEmpty(strAPI) && strAPI == "Y") || (!string.IsNullOrEmpty(strSSO) && strSSO == "Y"))
+            if ((!string.IsNullOrEmpty(strAPI) && strAPI == "Y") || (strEncrypted != string.Empty && !string.IsNullOrEmpty(strSSO) && strSSO == "Y"))
             {
-                if (!string.IsNullOrEmpty(strAPI))
+                if (!string.IsNullOrEmpty(strAPI) && strAPI == "Y")
                 {
                     _product = "WMS";
                     sPage = "A";
@@ -213,7 +213,7 @@ public partial class PaymentGateway_SendData : BasePage
                     strGateway = AES.Encrypt(strGateway);
                 Response.Redirect(strUrlPath + strPage + "?" + strGateway, false);
             }
-            else if (!string.IsNullOrEmpty(_product) && _product == "WMS" && !string.IsNullOrEmpty(sIsMobileDevice) && sIsMobileDevice == "Y")
+            else if (strEncrypted != string.Empty && !string.IsNullOrEmpty(_product) && _product == "WMS" && !string.IsNullOrEmpty(sIsMobileDevice) && sIsMobileDevice == "Y")
             {
                 if (!string.IsNullOrEmpty(sReportType))
                 {
