@@ -19,16 +19,16 @@ public partial class PaymentGateway_SendData : BasePage
             // To maintain Gateway type
             if (Request.QueryString["Interface"] != null)
             {
-                string sInterface = Convert.ToString(Request.QueryString["Interface"]);
+                string sInterface = Request.QueryString["Interface"];
                 if (!string.IsNullOrEmpty(sInterface))
                     sInterface = sInterface.ToUpper();
                 Session["Interface"] = sInterface;
             }
 
             #region if Open from Sky Lite Use below redirection
-            if (!string.IsNullOrEmpty(Request.QueryString["FromSL"]) && Convert.ToString(Request.QueryString["FromSL"]) == "1" && Convert.ToString(Request.QueryString["Product"] ?? string.Empty).ToUpper() != "NET.NET HT MOBILE")
+            if (!string.IsNullOrEmpty(Request.QueryString["FromSL"]) && Request.QueryString["FromSL"] == "1" && (Request.QueryString["Product"] ?? string.Empty).ToUpper() != "NET.NET HT MOBILE")
             {
-                string MenuId = Convert.ToString(Request.QueryString["MenuId"]);
+                string MenuId = Request.QueryString["MenuId"];
                 string sTradingMenu = "4";
 
                 if (MenuId == "1013" || MenuId == "1014" || MenuId == "1015")
@@ -305,7 +305,7 @@ public partial class PaymentGateway_SendData : BasePage
         {
             if (strEncryptedParams == null)
             {
-                strKeyValue = Convert.ToString(Request.QueryString[strKeyName]);
+                strKeyValue = Request.QueryString[strKeyName];
             }
             else
             {
